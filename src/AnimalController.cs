@@ -229,9 +229,9 @@ public class AnimalController : Photon.MonoBehaviour
                 if (Vector3.Distance(agent.transform.position, agent.destination) < distanceToTarget)
                 {
                     float dist = Random.Range(55f, 100f);
-                    // Flee point lies mostly along the threat's facing with a random sideways
-                    // offset scaled by dist (55 to 100).
-                    Vector3 randomDirection = agressors[0].obj.transform.forward + agressors[0].obj.transform.right * Random.Range(-0.3f, 0.3f) * dist;
+                    // Flee point lies dist (55 to 100) away, mostly along the threat's facing with
+                    // a random sideways offset; the whole direction is scaled by dist.
+                    Vector3 randomDirection = (agressors[0].obj.transform.forward + agressors[0].obj.transform.right * Random.Range(-0.3f, 0.3f)) * dist;
                     randomDirection += transform.position;
                     NavMeshHit hit;
                     NavMesh.SamplePosition(randomDirection, out hit, dist, 1);
