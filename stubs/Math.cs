@@ -74,8 +74,13 @@ namespace UnityEngine
 
         static float Degrees(float radians) => (radians * Mathf.Rad2Deg % 360 + 360) % 360;
 
+        /// <summary>A zero direction gives the identity, as Unity does after its warning.</summary>
         public static Quaternion LookRotation(Vector3 forward)
         {
+            if (forward.magnitude < 1e-5f)
+            {
+                return identity;
+            }
             N.Vector3 f = N.Vector3.Normalize(forward.N);
             N.Vector3 r = N.Vector3.Cross(N.Vector3.UnitY, f);
             r = r.LengthSquared() < 1e-10f ? N.Vector3.UnitX : N.Vector3.Normalize(r);
