@@ -762,6 +762,7 @@ public class AnimalController : Photon.MonoBehaviour
                             state = States.Run;
                         }
                     }
+                    break;
                 }
             }
         }
