@@ -147,7 +147,7 @@ public class GameScene
         return animal;
     }
 
-    static PickupController Pickup(string name, Vector3 position, int id, Item.ItemType type, int value)
+    public static PickupController Pickup(string name, Vector3 position, int id, Item.ItemType type, int value)
     {
         GameObject go = new GameObject(name);
         go.tag = "Pickup";
