@@ -122,8 +122,6 @@ namespace UnityEngine
             t = Math.Clamp(t, 0f, 1f);
             return from * (1 - t) + to * t;
         }
-
-        public override string ToString() => $"RGBA({r:F2}, {g:F2}, {b:F2}, {a:F2})";
     }
 
     public static class Mathf

@@ -144,7 +144,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime;
-        public static float time => (float)Engine.now;
     }
 
     public class Collider : Component

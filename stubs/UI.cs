@@ -25,7 +25,6 @@ namespace UnityEngine.UI
 
     public class Text : Behaviour
     {
-        public string text;
     }
 
     public class Slider : Behaviour
