@@ -234,7 +234,7 @@ namespace UnityEngine
         static void Touch()
         {
             List<Collider> colliders = Colliders().ToList();
-            HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
+            HashSet<(Collider, Collider)> overlapping = new HashSet<(Collider, Collider)>();
             for (int a = 0; a < colliders.Count; a++)
             {
                 for (int b = a + 1; b < colliders.Count; b++)
@@ -242,11 +242,11 @@ namespace UnityEngine
                     Collider first = colliders[a], second = colliders[b];
                     if (first.gameObject != second.gameObject && Vector3.Distance(first.transform.position, second.transform.position) <= first.Reach + second.Reach)
                     {
-                        now.Add((first, second));
+                        overlapping.Add((first, second));
                     }
                 }
             }
-            foreach ((Collider first, Collider second) in now.Where(pair => !touching.Contains(pair)))
+            foreach ((Collider first, Collider second) in overlapping.Where(pair => !touching.Contains(pair)))
             {
                 foreach (MonoBehaviour behaviour in first.gameObject.components.OfType<MonoBehaviour>().ToList())
                 {
@@ -257,7 +257,7 @@ namespace UnityEngine
                     Send(behaviour, "OnTriggerEnter", first);
                 }
             }
-            touching = now;
+            touching = overlapping;
         }
 
         // Unity finds its messages by name, private ones included.
