@@ -200,11 +200,8 @@ namespace UnityEngine
             }
             foreach (Coroutine coroutine in coroutines.ToList())
             {
-                if (!coroutine.owner)
-                {
-                    coroutines.Remove(coroutine);
-                }
-                else if (coroutine.Due && !coroutine.Advance())
+                // A destroyed object's coroutines end with it.
+                if (!coroutine.owner || coroutine.Due && !coroutine.Advance())
                 {
                     coroutines.Remove(coroutine);
                 }
@@ -248,13 +245,12 @@ namespace UnityEngine
             }
             foreach ((Collider first, Collider second) in overlapping.Where(pair => !touching.Contains(pair)))
             {
-                foreach (MonoBehaviour behaviour in first.gameObject.components.OfType<MonoBehaviour>().ToList())
+                foreach ((Collider self, Collider other) in new[] { (first, second), (second, first) })
                 {
-                    Send(behaviour, "OnTriggerEnter", second);
-                }
-                foreach (MonoBehaviour behaviour in second.gameObject.components.OfType<MonoBehaviour>().ToList())
-                {
-                    Send(behaviour, "OnTriggerEnter", first);
+                    foreach (MonoBehaviour behaviour in self.gameObject.components.OfType<MonoBehaviour>().ToList())
+                    {
+                        Send(behaviour, "OnTriggerEnter", other);
+                    }
                 }
             }
             touching = overlapping;
