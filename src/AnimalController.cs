@@ -143,11 +143,11 @@ public class AnimalController : Photon.MonoBehaviour
                 {
                     anim.SetBool("walk", true);
                 }
-                if (timer < 0)
+                if (timer < 0 && gController.myPlayer)
                 {
                     // The new point is taken around the local player's position, offset by up to
                     // dist, so patrols drift toward the player; SamplePosition snaps it onto the
-                    // NavMesh within dist.
+                    // NavMesh within dist. With no local player yet, the pick waits for one.
                     float dist = Random.Range(15f, 47f);
                     Vector3 randomDirection = gController.myPlayer.transform.position - transform.position + Random.insideUnitSphere * dist;
                     randomDirection += transform.position;
@@ -503,7 +503,10 @@ public class AnimalController : Photon.MonoBehaviour
     }
     private void OnDestroy()
     {
-        gController.countOfAnimals -= 1;
+        if (!bigfoot)
+        {
+            gController.countOfAnimals -= 1;
+        }
     }
     /// <summary>
     /// Samples random NavMesh points, widening the radius by 30 each try from 200 to 300, until one
